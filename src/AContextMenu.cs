@@ -16,9 +16,9 @@ namespace com.evrivo.lib.BlazorComponents.Components.ContextMenu;
 public abstract class AContextMenu : ComponentBase, IDisposable
 {
     [Parameter]
-    public string VOffset {get;set;}
+    public string VOffset {get;set;} = "0px";
     [Parameter]
-    public string HOffset {get;set;} 
+    public string HOffset {get;set;} = "0px";
 
     [Parameter]
     public ETrigger Trigger {get;set;}
@@ -65,7 +65,7 @@ public abstract class AContextMenu : ComponentBase, IDisposable
         await ContextMenu.HideAndCancelDelay(args);
     }
     
-    private CancellationTokenSource CancellationTokenSource { get; set; }
+    private CancellationTokenSource CancellationTokenSource { get; set; } = new();
     
     /// <summary>
     /// Cancels any pending delayed show first, so a show still counting down cannot reopen the menu

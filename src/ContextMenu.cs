@@ -290,10 +290,10 @@ public class ContextMenu : AContextMenu
         // right edge. VOffset is added to the horizontal value and HOffset to the vertical value.
         var css = HorizontalOrientation switch
         {
-            HOrientation.West   => $"right: calc(100vw - {menu.X:.}px + {VOffset});",
-            HOrientation.East   => $"left: calc({menu.X:.}px + {VOffset});",
-            HOrientation.Center => $"left: max(0,1fr); right: calc(100vw - {menu.X:.}px + {VOffset});",
-            HOrientation.None   => $"left: calc({menu.X:.}px + {VOffset});",
+            HOrientation.West   => $"right: calc(100vw - {menu.X:0}px + {VOffset});",
+            HOrientation.East   => $"left: calc({menu.X:0}px + {VOffset});",
+            HOrientation.Center => $"left: max(0,1fr); right: calc(100vw - {menu.X:0}px + {VOffset});",
+            HOrientation.None   => $"left: calc({menu.X:0}px + {VOffset});",
             _                   => throw new System.ArgumentOutOfRangeException()
         };
         return css;
@@ -302,9 +302,9 @@ public class ContextMenu : AContextMenu
     {
         var css = VertialOrientation switch
         {
-            VOrientation.North  => $" bottom: calc(100vh - {menu.Y:.}px + {HOffset});",
-            VOrientation.South  => $"top: calc({menu.Y:.}px + {HOffset}); ",
-            VOrientation.Center => $" bottom: calc(100vh - {menu.Y:.}px + {HOffset});",
+            VOrientation.North  => $" bottom: calc(100vh - {menu.Y:0}px + {HOffset});",
+            VOrientation.South  => $"top: calc({menu.Y:0}px + {HOffset}); ",
+            VOrientation.Center => $" bottom: calc(100vh - {menu.Y:0}px + {HOffset});",
             VOrientation.None   => $"",
             _                   => throw new System.ArgumentOutOfRangeException()
         };
