@@ -102,7 +102,7 @@ public abstract class AContextMenu : ComponentBase, IDisposable
         await Show(args);
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         CancellationTokenSource?.Cancel();
     }

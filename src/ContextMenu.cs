@@ -108,6 +108,19 @@ public class ContextMenu : AContextMenu
         _visible = false;
     }
 
+    /// <summary>
+    /// A menu taken off the page, such as a row of a submenu that closed, leaves the container
+    /// with it, so no invisible menu stays open.
+    /// </summary>
+    public override void Dispose()
+    {
+        base.Dispose();
+        if (ContextMenuContainer?.Exists(this) == true)
+        {
+            ContextMenuContainer.RemoveMenu(this);
+        }
+    }
+
     private async Task OnTrigger(MouseEventArgs args)
     {
         await ShowWithDelay(args);

@@ -47,13 +47,13 @@ public class ContextMenuTests : MenuTestContext
     [InlineData(ETrigger.Over, "onmouseenter")]
     public async Task OpensOnItsTriggerAfterTheDelayAndFiresOnShowOnce(ETrigger trigger, string eventName)
     {
-        var cut = RenderMenu(trigger, null, (nameof(ContextMenu.TriggerDelay), 30));
+        var cut = RenderMenu(trigger, null, (nameof(ContextMenu.TriggerDelay), 100));
 
         ContextElement(cut).TriggerEvent(eventName, new MouseEventArgs());
         Assert.False(IsOpen(cut));
-        cut.WaitForAssertion(() => Assert.True(IsOpen(cut)));
-        // The open context element is raised above the container's background layer.
-        Assert.Contains("z-index: 1000;", ContextElement(cut).GetAttribute("style"));
+        // Open, with the context element raised above the container's background layer.
+        cut.WaitForAssertion(() => Assert.Contains("z-index: 1000;", ContextElement(cut).GetAttribute("style")));
+        Assert.True(IsOpen(cut));
         await cut.InvokeAsync(() => ContextElement(cut).TriggerEventAsync(eventName, new MouseEventArgs()));
         Assert.Equal(1, _shown);
         Assert.Equal(trigger == ETrigger.RightClick, cut.Markup.Contains("blazor:oncontextmenu:preventDefault"));
