@@ -90,6 +90,11 @@ public class ContextMenu : AContextMenu
         {
             await BuildStyle(args);
         }
+        // A menu taken off the page while the browser measured it stays closed.
+        if (_disposed)
+        {
+            return;
+        }
         ContextMenuContainer.AddMenu(this);
         await OnShow.InvokeAsync();
         _visible = true;
@@ -108,6 +113,8 @@ public class ContextMenu : AContextMenu
         _visible = false;
     }
 
+    private bool _disposed;
+
     /// <summary>
     /// A menu taken off the page, such as a row of a submenu that closed, leaves the container
     /// with it, so no invisible menu stays open.
@@ -115,6 +122,7 @@ public class ContextMenu : AContextMenu
     public override void Dispose()
     {
         base.Dispose();
+        _disposed = true;
         if (ContextMenuContainer?.Exists(this) == true)
         {
             ContextMenuContainer.RemoveMenu(this);
@@ -336,16 +344,16 @@ public class ContextMenu : AContextMenu
     {
         builder.OpenElement(0, "div");
         builder.AddAttribute(1, "id", ContextId);
-        builder.AddAttribute(2, "ondblclick", EventCallback.Factory.Create<MouseEventArgs>(this, TriggerHandler(ETrigger.DbClick)));
-        builder.AddAttribute(3, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, TriggerHandler(ETrigger.Click)));
-        builder.AddAttribute(4, "oncontextmenu", EventCallback.Factory.Create<MouseEventArgs>(this, TriggerHandler(ETrigger.RightClick)));
+        builder.AddAttribute(2, "ondblclick", TriggerHandler(ETrigger.DbClick));
+        builder.AddAttribute(3, "onclick", TriggerHandler(ETrigger.Click));
+        builder.AddAttribute(4, "oncontextmenu", TriggerHandler(ETrigger.RightClick));
         // The browser's own context menu is suppressed only when right click is the trigger.
         builder.AddEventPreventDefaultAttribute(5, "oncontextmenu", Trigger == ETrigger.RightClick);
-        builder.AddAttribute(6, "onmouseenter", EventCallback.Factory.Create<MouseEventArgs>(this, TriggerHandler(ETrigger.Over)));
+        builder.AddAttribute(6, "onmouseenter", TriggerHandler(ETrigger.Over));
         // The mouseleave handler is attached only when ContextMouseOut is among the close
         // triggers.
         Func<MouseEventArgs, Task> mouseLeaveHandler = CloseTrigger.Contains(ECloseTrigger.ContextMouseOut) ? OnContextMouseOut : null;
-        builder.AddAttribute(7, "onmouseleave", EventCallback.Factory.Create<MouseEventArgs>(this, mouseLeaveHandler));
+        builder.AddAttribute(7, "onmouseleave", mouseLeaveHandler);
         // Any wheel event over the context element closes the menu, whatever the close triggers
         // are.
         builder.AddAttribute(8, "onwheel", EventCallback.Factory.Create<WheelEventArgs>(this, new Func<WheelEventArgs, Task>(OnWheel)));

@@ -62,11 +62,10 @@ public class RowsIconMenuRow : AContextMenu
         builder.AddAttribute(3, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Content.OnClick?.Invoke()));
         if (Content.Icon == RowsIconMenuContent.BlankSpace)
         {
-            // An empty placeholder as wide as a fixed-width icon, so the label lines up with the
-            // rows that have one.
+            // An empty placeholder as wide as a fixed-width Font Awesome icon, so the label lines
+            // up with the rows that have one.
             builder.OpenElement(4, "i");
-            builder.AddAttribute(5, "class", "fa-fw");
-            builder.AddAttribute(6, "style", "display: inline-block;");
+            builder.AddAttribute(5, "style", "display: inline-block; width: 1.25em;");
             builder.CloseElement();
             builder.AddContent(7, " ");
         }

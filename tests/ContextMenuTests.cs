@@ -60,12 +60,13 @@ public class ContextMenuTests : MenuTestContext
     }
 
     [Fact]
-    public void OtherEventsDoNotOpenIt()
+    public void OnlyItsTriggerAndConfiguredCloseTriggersGetHandlers()
     {
         var cut = RenderMenu(ETrigger.DbClick);
 
-        ContextElement(cut).Click();
-        ContextElement(cut).MouseEnter();
+        Assert.Throws<MissingEventHandlerException>(() => ContextElement(cut).Click());
+        Assert.Throws<MissingEventHandlerException>(() => ContextElement(cut).MouseEnter());
+        Assert.Throws<MissingEventHandlerException>(() => ContextElement(cut).MouseLeave());
         Assert.False(IsOpen(cut));
     }
 

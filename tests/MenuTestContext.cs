@@ -17,15 +17,17 @@ public abstract class MenuTestContext : BunitContext
         Services.AddScoped<IContextMenuService, ContextMenuService>();
     }
 
+    protected BunitJSModuleInterop Module { get; private set; }
+
     /// <summary>
     /// What the browser answers: the context element's rectangle and the window's size.
     /// </summary>
     protected void SetBrowser(double x, double y, double width, double height, int windowWidth = 1000, int windowHeight = 800)
     {
-        var module = JSInterop.SetupModule("./_content/ContextMenus/contextMenu.js");
-        module.Setup<ContextMenu.BoundingClientRect>("getBoundingClientRect", _ => true)
+        Module = JSInterop.SetupModule("./_content/ContextMenus/contextMenu.js");
+        Module.Setup<ContextMenu.BoundingClientRect>("getBoundingClientRect", _ => true)
             .SetResult(new ContextMenu.BoundingClientRect { X = x, Y = y, Width = width, Height = height });
-        module.Setup<BrowserDimension>("getDimensions")
+        Module.Setup<BrowserDimension>("getDimensions")
             .SetResult(new BrowserDimension { Width = windowWidth, Height = windowHeight });
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Bunit;
 using Bunit.Rendering;
 using Microsoft.AspNetCore.Components;
@@ -45,7 +46,7 @@ public class RowsIconMenuTests : MenuTestContext
     {
         Assert.Equal("<i class=\"fa-solid fa-pen\"></i> Edit", _cut.Find(".edit").InnerHtml);
         // The blank row keeps an icon's width before its label; a row without icon has none.
-        Assert.Equal("<i class=\"fa-fw\" style=\"display: inline-block;\"></i> Blank", _cut.Find(".blank").InnerHtml);
+        Assert.Equal("<i style=\"display: inline-block; width: 1.25em;\"></i> Blank", _cut.Find(".blank").InnerHtml);
         Assert.Equal("More", _cut.Find(".more").InnerHtml);
         Assert.Empty(_cut.FindAll(".sub-one"));
 
@@ -86,6 +87,19 @@ public class RowsIconMenuTests : MenuTestContext
         _cut.Find(".edit").Click();
 
         Assert.Equal(new[] { "show", "edit", "hide" }, _log);
+        Assert.Empty(_cut.FindAll("div[style*='inset: 0']"));
+    }
+
+    [Fact]
+    public async Task ARowClickedWhileTheBrowserMeasuresItLeavesNothingOpen()
+    {
+        var measure = Module.Setup<ContextMenu.BoundingClientRect>("getBoundingClientRect", _ => true);
+        Hover(".edit");
+        _cut.Find(".edit").Click();
+        measure.SetResult(new ContextMenu.BoundingClientRect());
+        // Lets the measured show go on before looking.
+        await _cut.InvokeAsync(() => { });
+
         Assert.Empty(_cut.FindAll("div[style*='inset: 0']"));
     }
 }
