@@ -23,7 +23,7 @@ public abstract class AContextMenu : ComponentBase, IDisposable
     [Parameter]
     public ETrigger Trigger {get;set;}
     [Parameter]
-    public List<ECloseTrigger> CloseTrigger {get;set;}
+    public List<ECloseTrigger> CloseTrigger {get;set;} = new();
     [Parameter]
     public HOrientation HorizontalOrientation {get;set;}
     [Parameter]
@@ -102,8 +102,14 @@ public abstract class AContextMenu : ComponentBase, IDisposable
         await Show(args);
     }
 
+    /// <summary>
+    /// Set once the menu is taken off the page.
+    /// </summary>
+    internal bool Disposed { get; private set; }
+
     public virtual void Dispose()
     {
+        Disposed = true;
         CancellationTokenSource?.Cancel();
     }
 }

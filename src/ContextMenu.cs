@@ -91,7 +91,7 @@ public class ContextMenu : AContextMenu
             await BuildStyle(args);
         }
         // A menu taken off the page while the browser measured it stays closed.
-        if (_disposed)
+        if (Disposed)
         {
             return;
         }
@@ -113,8 +113,6 @@ public class ContextMenu : AContextMenu
         _visible = false;
     }
 
-    private bool _disposed;
-
     /// <summary>
     /// A menu taken off the page, such as a row of a submenu that closed, leaves the container
     /// with it, so no invisible menu stays open.
@@ -122,7 +120,6 @@ public class ContextMenu : AContextMenu
     public override void Dispose()
     {
         base.Dispose();
-        _disposed = true;
         if (ContextMenuContainer?.Exists(this) == true)
         {
             ContextMenuContainer.RemoveMenu(this);
@@ -170,7 +167,7 @@ public class ContextMenu : AContextMenu
         // toward a point still inside that rectangle, the menu stays open.
         var menu = new Pos(_dimensions.X, _dimensions.Y);
         var menuDimention = new Pos(_dimensions.X + _dimensions.Width, _dimensions.Y + _dimensions.Height);
-        var cursor = new Pos(args.PageX, args.PageY);
+        var cursor = new Pos(args.ClientX, args.ClientY);
         // Both corners are inclusive, so a cursor exactly on the edge counts as inside.
         if (cursor.AboveOrEqual(menu) && cursor.UnderOrEqual(menuDimention))
         {
@@ -255,7 +252,7 @@ public class ContextMenu : AContextMenu
     private async Task UpdateMenuStyle(MouseEventArgs args)
     {
         var context = new Pos(_dimensions.X, _dimensions.Y);
-        var mouse = new Pos(args.PageX, args.PageY);
+        var mouse = new Pos(args.ClientX, args.ClientY);
         var menu = await GetMenuPos(mouse, context);
 
         List<string> menuCssPos = new List<string>(2) { GetCssVertialOrientation(menu), GetCssHorizontalOrientation(menu) };
@@ -281,7 +278,7 @@ public class ContextMenu : AContextMenu
 
     /// <summary>
     /// The reference picks the anchor point: an edge or midpoint of the context element, or the
-    /// cursor page coordinates. For example, with X = 100 and Width = 40, Center gives x = 120 and
+    /// cursor position in the window. For example, with X = 100 and Width = 40, Center gives x = 120 and
     /// Right gives x = 140.
     /// </summary>
     private async Task<Pos> GetMenuPos(Pos cursor, Pos context)
@@ -364,7 +361,7 @@ public class ContextMenu : AContextMenu
     }
 
     /// <summary>
-    /// A plain value type for page coordinates; the comparisons check both axes at once, so "above"
+    /// A plain value type for window coordinates; the comparisons check both axes at once, so "above"
     /// means not left of and not above on screen.
     /// </summary>
     private struct Pos

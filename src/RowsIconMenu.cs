@@ -24,12 +24,16 @@ public class RowsIconMenu : AContextMenu
     private readonly List<RowsIconMenuRow> _rows = new List<RowsIconMenuRow>();
 
     /// <summary>
-    /// Write-only: each reference capture appends, so a row that is re-captured can be added more
-    /// than once.
+    /// Write-only: each reference capture appends, after dropping the rows already taken off the
+    /// page.
     /// </summary>
     private RowsIconMenuRow Row
     {
-        set => _rows.Add(value);
+        set
+        {
+            _rows.RemoveAll(r => r.Disposed);
+            _rows.Add(value);
+        }
     }
 
     /// <summary>

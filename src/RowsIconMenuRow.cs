@@ -93,7 +93,11 @@ public class RowsIconMenuRow : AContextMenu
             builder.AddComponentParameter(5, "OnShow", EventCallback.Factory.Create(this, () => HideAll(content.Id)));
             builder.AddComponentParameter(6, "TriggerDelay", TriggerDelay);
             builder.AddComponentParameter(7, "PositionMenuAuto", PositionMenuAuto);
-            builder.AddComponentReferenceCapture(8, value => _subRows.Add((RowsIconMenuRow)value));
+            builder.AddComponentReferenceCapture(8, value =>
+            {
+                _subRows.RemoveAll(r => r.Disposed);
+                _subRows.Add((RowsIconMenuRow)value);
+            });
             builder.CloseComponent();
         }
         builder.CloseElement();

@@ -29,7 +29,8 @@ public class ContextMenuTests : MenuTestContext
             (nameof(ContextMenu.Context), Markup("<span id=\"context\">Context</span>")),
             (nameof(ContextMenu.Menu), Markup("<span id=\"menu\">Menu</span>")),
             (nameof(ContextMenu.Trigger), trigger),
-            (nameof(ContextMenu.CloseTrigger), closeTrigger ?? new List<ECloseTrigger>()),
+            // A menu given no close triggers has none.
+            .. closeTrigger == null ? [] : new[] { (nameof(ContextMenu.CloseTrigger), (object)closeTrigger) },
             (nameof(ContextMenu.OnShow), EventCallback.Factory.Create(this, () => _shown++)),
             (nameof(ContextMenu.OnHide), EventCallback.Factory.Create(this, () => _hidden++)),
             .. parameters]);
@@ -85,7 +86,8 @@ public class ContextMenuTests : MenuTestContext
             (nameof(ContextMenu.HorizontalOrientation), hOrientation), (nameof(ContextMenu.VertialOrientation), vOrientation),
             (nameof(ContextMenu.VOffset), "1px"), (nameof(ContextMenu.HOffset), "2px"));
 
-        ContextElement(cut).Click(new MouseEventArgs { PageX = 300, PageY = 200 });
+        // On a page scrolled by 500 px each way: the menu is fixed in the window, where the cursor is.
+        ContextElement(cut).Click(new MouseEventArgs { ClientX = 300, ClientY = 200, PageX = 800, PageY = 700 });
 
         var style = MenuElement(cut).GetAttribute("style");
         Assert.All(expected, css => Assert.Contains(css, style));
@@ -129,8 +131,8 @@ public class ContextMenuTests : MenuTestContext
             case "click in": MenuElement(cut).Click(); break;
             case "click out": Background(cut).Click(); break;
             case "mouse out": MenuElement(cut).MouseLeave(); break;
-            case "leave context": ContextElement(cut).MouseLeave(new MouseEventArgs { PageX = 141, PageY = 70 }); break;
-            case "leave context on its edge": ContextElement(cut).MouseLeave(new MouseEventArgs { PageX = 140, PageY = 70 }); break;
+            case "leave context": ContextElement(cut).MouseLeave(new MouseEventArgs { ClientX = 141, ClientY = 70 }); break;
+            case "leave context on its edge": ContextElement(cut).MouseLeave(new MouseEventArgs { ClientX = 140, ClientY = 70, PageY = 570 }); break;
             case "move over background": Background(cut).MouseMove(); break;
             case "wheel on background": Background(cut).Wheel(); break;
             case "wheel on context": ContextElement(cut).Wheel(); break;
