@@ -88,11 +88,11 @@ public abstract class AContextMenu : ComponentBase, IDisposable
         }
         // The semaphore is released before awaiting, so the delay itself never blocks other
         // callers.
-        var t =TriggerDelay > 0 ? Task.Delay(TriggerDelay, CancellationTokenSource.Token) : Task.CompletedTask;
+        var delay = TriggerDelay > 0 ? Task.Delay(TriggerDelay, CancellationTokenSource.Token) : Task.CompletedTask;
         _semaphoreSlim.Release();
         try
         {
-            await t;
+            await delay;
         }
         catch (TaskCanceledException)
         {

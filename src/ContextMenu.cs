@@ -165,11 +165,11 @@ public class ContextMenu : AContextMenu
 
         // Takes the context element's rectangle from the last BuildStyle; if the cursor leaves
         // toward a point still inside that rectangle, the menu stays open.
-        var menu = new Pos(_dimensions.X, _dimensions.Y);
-        var menuDimention = new Pos(_dimensions.X + _dimensions.Width, _dimensions.Y + _dimensions.Height);
+        var contextTopLeft = new Pos(_dimensions.X, _dimensions.Y);
+        var contextBottomRight = new Pos(_dimensions.X + _dimensions.Width, _dimensions.Y + _dimensions.Height);
         var cursor = new Pos(args.ClientX, args.ClientY);
         // Both corners are inclusive, so a cursor exactly on the edge counts as inside.
-        if (cursor.AboveOrEqual(menu) && cursor.UnderOrEqual(menuDimention))
+        if (cursor.AboveOrEqual(contextTopLeft) && cursor.UnderOrEqual(contextBottomRight))
         {
             return;
         }
@@ -204,9 +204,9 @@ public class ContextMenu : AContextMenu
         _dimensions = await ContextMenuService.GetBoundingClientRect(ContextId);
         if (PositionMenuAuto)
         {
-            var d = await ContextMenuService.GetDimensions();
-            double windowDimensionX = d.Width;
-            double windowDimensionY = d.Height;
+            var windowSize = await ContextMenuService.GetDimensions();
+            double windowDimensionX = windowSize.Width;
+            double windowDimensionY = windowSize.Height;
 
             // Auto placement overrides the four positioning parameters only for this computation
             // and restores them afterwards, so the caller's settings survive the next render.
