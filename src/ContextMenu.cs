@@ -258,7 +258,7 @@ public class ContextMenu : AContextMenu
         List<string> menuCssPos = new List<string>(2) { GetCssVertialOrientation(menu), GetCssHorizontalOrientation(menu) };
         // Center orientations add a transform so the menu is shifted relative to its anchor point;
         // when both are centered, both axes shift.
-        if (VertialOrientation == VOrientation.Center & HorizontalOrientation == HOrientation.Center)
+        if (VertialOrientation == VOrientation.Center && HorizontalOrientation == HOrientation.Center)
         {
             menuCssPos.Add("transform: translate(50%, 50%);");
         }
@@ -353,7 +353,7 @@ public class ContextMenu : AContextMenu
         builder.AddAttribute(7, "onmouseleave", mouseLeaveHandler);
         // Any wheel event over the context element closes the menu, whatever the close triggers
         // are.
-        builder.AddAttribute(8, "onwheel", EventCallback.Factory.Create<WheelEventArgs>(this, new Func<WheelEventArgs, Task>(OnWheel)));
+        builder.AddAttribute(8, "onwheel", EventCallback.Factory.Create<WheelEventArgs>(this, OnWheel));
         builder.AddAttribute(9, "class", Class);
         builder.AddAttribute(10, "style", GetStyle());
         builder.AddContent(11, Context);
